@@ -26,6 +26,15 @@ namespace GarviNo
 
         #region Overrides
         /// <summary>
+        /// Called by Framework when ArcGIS Pro loads the module; shows the splash screen.
+        /// </summary>
+        protected override bool Initialize()
+        {
+            new SplashScreen().Show();
+            return true;
+        }
+
+        /// <summary>
         /// Called by Framework when ArcGIS Pro is closing
         /// </summary>
         /// <returns>False to prevent Pro from closing, otherwise True</returns>

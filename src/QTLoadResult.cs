@@ -45,7 +45,7 @@ namespace GarviNo
 
                 // Geoprocessing, symbol and layer calls must run on the QueuedTask thread; the
                 // progressor shows while the block runs.
-                await QueuedTask.Run(() => {
+                await QueuedTask.Run(async () => {
                     // Iterate through all shapes
                     for (int i = 0; i < ((JContainer)geom).Count; i++) {
                         var latlng = new List<double[]>();
@@ -112,9 +112,9 @@ namespace GarviNo
                                }]
                             }";
 
-                    // Every load writes to the same output.json in the project home folder and
-                    // deletes it afterwards, so loads running at once share this one path.
-                    string jsonFilePath = Project.Current.HomeFolderPath + "\\output.json";
+                    // Each load writes its own file in the project home folder, named after its
+                    // feature class, and deletes it afterwards.
+                    string jsonFilePath = Project.Current.HomeFolderPath + "\\" + fileName + ".json";
 
                     File.WriteAllText(jsonFilePath, FeatureClassObject);
 
@@ -123,10 +123,8 @@ namespace GarviNo
 
                     var parameters = Geoprocessing.MakeValueArray(jsonFilePath, out_features);
 
-                    // This call is not awaited, so the layer lookup below can run before the tool
-                    // has added the layer; FirstOrDefault then returns null and the renderer call
-                    // fails into the catch.
-                    Geoprocessing.ExecuteToolAsync("JSONToFeatures_conversion", parameters, null);
+                    // Awaited, so the tool has added the layer before the lookup below.
+                    await Geoprocessing.ExecuteToolAsync("JSONToFeatures_conversion", parameters, null);
 
                     var newPolygonFLayer = MapView.Active.Map.GetLayersAsFlattenedList()
                         .OfType<FeatureLayer>()
