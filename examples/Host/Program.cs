@@ -19,7 +19,7 @@ internal static class Program
     {
         XElement daml = XElement.Load(Path.Combine(AppContext.BaseDirectory, "Config.daml"));
         XNamespace ns = daml.Name.Namespace;
-        Assembly addIn = Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, (string)daml.Attribute("defaultAssembly")));
+        Assembly addIn = Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, daml.Attribute("defaultAssembly").Value));
         object Create(string className) =>
             Activator.CreateInstance(addIn.GetType(daml.Attribute("defaultNamespace").Value + "." + className), true);
 
