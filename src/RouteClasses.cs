@@ -48,9 +48,8 @@ namespace GarviNo
         public List<Coord> coords { get; set; }
     }
 
-    public class Coord
-    {
-        public double lat { get; set; }
-        public double lng { get; set; }
-    }
+    /// <summary>
+    /// A point of a route part: the request's latLong under the reply's name.
+    /// </summary>
+    public class Coord : latLong { }
 }
