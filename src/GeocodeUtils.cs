@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -19,7 +20,7 @@ namespace GarviNo
         /// </summary>
         public static Task<CandidateResponse> SearchFor(string text, int maxResults) => QueuedTask.Run(() =>
         {
-            string reply = new QTParseRequest().ParseHttpGetRequest(Globals.GeocodingUrl + text);
+            string reply = new QTParseRequest().ParseHttpGetRequest(Globals.GeocodingUrl + Uri.EscapeDataString(text));
             var found = JsonConvert.DeserializeObject<GGeocodingFeatureClass>(reply);
             return new CandidateResponse
             {

@@ -48,6 +48,7 @@ namespace GarviNo
                 await QueuedTask.Run(async () => {
                     // Iterate through all shapes
                     for (int i = 0; i < ((JContainer)geom).Count; i++) {
+                        geomlatlng = new List<List<double[]>>();
                         var latlng = new List<double[]>();
                         var shell = rObj.results[0].shapes[i].shell;
 
@@ -65,21 +66,22 @@ namespace GarviNo
                         var holesGeom = new List<double[]>();
 
                         if (((JContainer)holes).Count != 0) {
-                            // Only the first ring of a shape's holes is read and added after that
-                            // shape's shell, so a shape with holes gives two rings in its polygon.
-                            holes = rObj.results[0].shapes[i].holes[0];
+                            // Each ring of a shape's holes is added after that shape's shell.
+                            for (int h = 0; h < ((JContainer)rObj.results[0].shapes[i].holes).Count; h++) {
+                                holes = rObj.results[0].shapes[i].holes[h];
+                                holesGeom = new List<double[]>();
 
-                            for (int k = 0; k < ((JContainer)holes).Count; k++) {
-                                holesGeom.Add(new double[] { holes[k].lng, holes[k].lat });
+                                for (int k = 0; k < ((JContainer)holes).Count; k++) {
+                                    holesGeom.Add(new double[] { holes[k].lng, holes[k].lat });
+                                }
+
+                                geomlatlng.Add(holesGeom);
                             }
-
-                            geomlatlng.Add(holesGeom);
                         }
-                    }
 
-                    // All shells and holes go into a single polygon of the MultiPolygon, so every
-                    // shape shares one ring list rather than getting a polygon each.
-                    coords.Add(geomlatlng);
+                        // Each shape, its shell and its holes, is one polygon of the MultiPolygon.
+                        coords.Add(geomlatlng);
+                    }
 
                     // Seconds since 1970 in UTC make the feature class name; for example
                     // "iso_1700000000". Two calls within the same second give the same name.
@@ -162,7 +164,7 @@ namespace GarviNo
         /// Builds one point per location: reachable ones with their fenvivo first, then
         /// unreachable ones with fenvivo 0, and loads them as a point layer.
         /// </summary>
-        public void LoadFilterResult(string JsonResult, rootclass rootclass, string geometryType)
+        public async void LoadFilterResult(string JsonResult, rootclass rootclass, string geometryType)
         {
             RootObject responseObject = JsonConvert.DeserializeObject<RootObject>(JsonResult);
             // Only the first result is read; a response with no results throws here, before the
@@ -173,9 +175,8 @@ namespace GarviNo
             try
             {
 
-                // QueuedTask.Run is not awaited, so an exception thrown inside it is not caught by
-                // this catch.
-                QueuedTask.Run(async () =>
+                // Awaited, so an exception thrown inside it is caught by this catch.
+                await QueuedTask.Run(async () =>
                 {
 
                     featureObjectClass = new FeatureObjectClass();
@@ -273,7 +274,7 @@ namespace GarviNo
                     int timestamp = (int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
                     string fileName = QTFilterGlobals.Searches_type + "_" + timestamp.ToString();
 
-                    string jsonFilePath = Project.Current.HomeFolderPath + "\\output.json";
+                    string jsonFilePath = Project.Current.HomeFolderPath + "\\" + fileName + ".json";
                     string output = JsonConvert.SerializeObject(featureObjectClass);
                     File.WriteAllText(jsonFilePath, output);
 
@@ -316,7 +317,7 @@ namespace GarviNo
         /// Draws each part of the first route of the first location as a line feature carrying its
         /// direction, distance and time attributes.
         /// </summary>
-        public void LoadRouteResult(string JsonResult, rootclass rootclass, string geometryType)
+        public async void LoadRouteResult(string JsonResult, rootclass rootclass, string geometryType)
         {
             RootObjects responseObject = JsonConvert.DeserializeObject<RootObjects>(JsonResult);
             // Reads results[0].locations[0].properties[0]; a response missing any of these throws
@@ -325,7 +326,7 @@ namespace GarviNo
 
             try
             {
-                QueuedTask.Run(async () =>
+                await QueuedTask.Run(async () =>
                 {
                     featureObjectClass = new FeatureObjectClass();
                     featureObjectClass.type = "FeatureCollection";
@@ -341,9 +342,8 @@ namespace GarviNo
                         double[] coordinates = new double[] { location.coords.lng, 0 };
                         coordinates[1] = location.coords.lat;
 
-                        // All route parts are added again for each location that is not "source",
-                        // so with two destinations every part appears twice, each copy with that
-                        // location's id.
+                        // The reply's one route is drawn once, with the id of the first location
+                        // that is not "source".
                         foreach (Part r1 in responseLocation)
                         {
                             IDictionary<string, object> attribute1 = new ExpandoObject();
@@ -384,12 +384,13 @@ namespace GarviNo
                                 properties = attribute1
                             });
                         }
+                        break;
                     }
 
                     int timestamp = (int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
                     string fileName = Globals.Route_searches_type + "_" + timestamp.ToString();
 
-                    string jsonFilePath = Project.Current.HomeFolderPath + "\\output.json";
+                    string jsonFilePath = Project.Current.HomeFolderPath + "\\" + fileName + ".json";
                     string output = JsonConvert.SerializeObject(featureObjectClass);
                     File.WriteAllText(jsonFilePath, output);
 

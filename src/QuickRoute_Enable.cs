@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using ArcGIS.Core.Geometry;
 using ArcGIS.Desktop.Framework;
 using ArcGIS.Desktop.Framework.Contracts;
@@ -18,13 +19,13 @@ namespace GarviNo
 
         /// <summary>
         /// points[0] is the start and points[1] the end, in WGS84. A null list, passed after its
-        /// error was reported, loads nothing.
+        /// error was reported, loads nothing. The window awaits it, so its catch sees a failed request.
         /// </summary>
-        public void LoadResults(List<MapPoint> points)
+        public Task LoadResults(List<MapPoint> points)
         {
             if (points == null)
-                return;
-            QueuedTask.Run(() =>
+                return Task.CompletedTask;
+            return QueuedTask.Run(() =>
             {
                 rootclass request = RouteRequest(points);
                 string reply = new QTParseRequest().ParseHttpPostRequest(Globals.Route_Url, request);

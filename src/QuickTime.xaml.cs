@@ -29,6 +29,7 @@ namespace GarviNo
         /// </summary>
         private readonly MapView mapView = MapView.Active;
         private int right = -30;
+        private int left;
         private MapPoint point;
         private rootclass rootclass;
 
@@ -46,6 +47,8 @@ namespace GarviNo
             rootclass = new rootclass();
             ReadOnlyCollection<TimeZoneInfo> new_Values = TimeZoneInfo.GetSystemTimeZones();
             DataContext = new_Values;
+            // The fallback selection below stores its own zone, so the saved zone is kept first.
+            TimeZoneInfo savedZone = Globals.depature_time_zone;
             // This is a fallback selection only. The loop below replaces it when the saved time
             // zone's DisplayName is found in the system list.
             timeZoneCombo.SelectedIndex = 45;
@@ -75,8 +78,8 @@ namespace GarviNo
             int number;
             number = new_Values.Count;
             for (int i = 0; i < number; i++)
-                if (Globals.depature_time_zone != null &&
-                    new_Values[i].DisplayName == Globals.depature_time_zone.DisplayName)
+                if (savedZone != null &&
+                    new_Values[i].DisplayName == savedZone.DisplayName)
                 {
                     timeZoneCombo.SelectedIndex = i;
                     break;
@@ -91,10 +94,10 @@ namespace GarviNo
 
         private void UpDownBase_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
-            DateTime dt = datetimepicker.Value.Value;
-            // A year of 1 is DateTime.MinValue, the default left when the picker holds no usable
-            // date. In that case the last saved departure time is restored instead of storing the
-            // empty date.
+            DateTime dt = datetimepicker.Value.GetValueOrDefault();
+            // A year of 1 is DateTime.MinValue, the default left when the picker is cleared or
+            // holds no usable date. In that case the last saved departure time is restored
+            // instead of storing the empty date.
             if (dt.Year.ToString() == "1") datetimepicker.Value = Convert.ToDateTime(Globals.depature_departure_time);
             Globals.depature_departure_time = datetimepicker.Value.ToString();
         }
@@ -228,9 +231,9 @@ namespace GarviNo
             updown.Width = 50;
 
             // giving the text left margin and top margin.
-            updown.Margin = new Thickness(right, Left, 0, 0);
+            updown.Margin = new Thickness(right, left, 0, 0);
             right = right + 120;
-            Left = Left - 51;
+            left = left - 51;
         }
 
 
@@ -263,7 +266,7 @@ namespace GarviNo
 
         private void valueText2_InputValidationError(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
-           Globals.journeyTime[1] = Globals.journeyTime[2];
+           valueText2.Text = Globals.journeyTime[2].ToString();
         }
 
         private async void LoadGeocodingResults(object sender, RoutedEventArgs e)
@@ -287,8 +290,8 @@ namespace GarviNo
                             SpatialReference sr = SpatialReferenceBuilder.CreateSpatialReference(
                                 Convert.ToInt32(
                                     4326));
-                            // The address text is appended to the URL exactly as typed.
-                            string parserform = Globals.GeocodingUrl + Location;
+                            // The address text is escaped and appended to the URL.
+                            string parserform = Globals.GeocodingUrl + Uri.EscapeDataString(Location);
 
                             QTParseRequest gs_test3 = new QTParseRequest();
 

@@ -47,6 +47,8 @@ namespace GarviNo
                 // timeZoneCombo binds its ItemsSource to this list, so SelectedValue is a
                 // TimeZoneInfo.
                 this.DataContext = TimeZones;
+                // The fallback selection stores its own zone, so the saved zone is kept first.
+                TimeZoneInfo savedZone = QTFilterGlobals.Time_zone;
                 this.timeZoneCombo.SelectedIndex = 45;
 
                 SearchText.Text = "London";
@@ -73,7 +75,7 @@ namespace GarviNo
                 {
                     // Zones are matched by DisplayName. When no zone is stored, the default index
                     // set above stays.
-                    if (QTFilterGlobals.Time_zone != null && TimeZones[i].DisplayName == QTFilterGlobals.Time_zone.DisplayName)
+                    if (savedZone != null && TimeZones[i].DisplayName == savedZone.DisplayName)
                     {
                         timeZoneCombo.SelectedIndex = i;
                         break;
@@ -93,16 +95,15 @@ namespace GarviNo
             
         }
         /// <summary>
-        /// Year 1 means the picker holds DateTime.MinValue, so the last stored time is put back.
-        /// Assigning Value raises this handler again. A null Value throws on dt.Value and is
-        /// swallowed.
+        /// Year 1 means the picker holds DateTime.MinValue or is cleared, so the last stored time is
+        /// put back. Assigning Value raises this handler again.
         /// </summary>
         private void UpDownBase_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
             try
             {
                 DateTime? dt = this.datetimepicker.Value;
-                if (dt.Value.Year.ToString() == "1")
+                if (dt.GetValueOrDefault().Year.ToString() == "1")
                 {
                     datetimepicker.Value = Convert.ToDateTime(QTFilterGlobals.ArrivalTime);
                 }
@@ -195,13 +196,14 @@ namespace GarviNo
         
 
         /// <summary>
-        /// Only the leading number is parsed, e.g. "15 Minutes" becomes "16 Minutes". Changing the
-        /// text raises valueText_TextChanged, which updates Fenvivo.
+        /// Only the leading number is parsed, e.g. "15 Minutes" becomes "16 Minutes"; a number that
+        /// does not parse counts as the stored journey time. Changing the text raises
+        /// valueText_TextChanged, which updates Fenvivo.
         /// </summary>
         private void Increase(object sender, RoutedEventArgs e)
         {
             string[] query = valueText.Text.Split(' ');
-            int val = Convert.ToInt32(query[0].ToString());
+            if (!int.TryParse(query[0], out int val)) val = QTFilterGlobals.Fenvivo / 60;
             valueText.Text = (val + 1).ToString() + " Minutes";
             QTFilterGlobals.journeyTime = valueText.Text;
         }
@@ -212,7 +214,7 @@ namespace GarviNo
         private void Decrease(object sender, RoutedEventArgs e)
         {
             string[] query = valueText.Text.Split(' ');
-            int val = Convert.ToInt32(query[0].ToString());
+            if (!int.TryParse(query[0], out int val)) val = QTFilterGlobals.Fenvivo / 60;
             if (val < 1)
             {
                 valueText.Text = val + " Minutes";
@@ -293,7 +295,7 @@ namespace GarviNo
             }
 
         }
-        private void LoadGeocodingResults(object sender, RoutedEventArgs e)
+        private async void LoadGeocodingResults(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -308,11 +310,11 @@ namespace GarviNo
                         QuickTimeFilter_enable enable = new QuickTimeFilter_enable();
                         rootclass = new rootclass();
                         rootclass.locations = new List<Locations>();
-                        QueuedTask.Run(() =>
+                        await QueuedTask.Run(() =>
                         {
                             var sr = SpatialReferenceBuilder.CreateSpatialReference(4326);
-                            // The address text is appended directly to the geocoding URL.
-                            String Url = Globals.GeocodingUrl + Location;
+                            // The address text is escaped and appended to the geocoding URL.
+                            String Url = Globals.GeocodingUrl + Uri.EscapeDataString(Location);
                             var request = new QTParseRequest();
                             var Response = request.ParseHttpGetRequest(Url);
                             var responseobj = JsonConvert.DeserializeObject<GGeocodingFeatureClass>(Response);
@@ -337,7 +339,7 @@ namespace GarviNo
                                     }.ToArray()[0]
                             });
                         });
-                        enable.GetFeatureClass(rootclass);
+                        await enable.GetFeatureClass(rootclass);
                     }
                     else
                     {
@@ -357,7 +359,7 @@ namespace GarviNo
             }
             
         }
-        private void LoadXYResults(object sender, RoutedEventArgs e)
+        private async void LoadXYResults(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -383,7 +385,7 @@ namespace GarviNo
                                         }
                                     }.ToArray()[0]
                     });
-                    enable.GetFeatureClass(rootclass);
+                    await enable.GetFeatureClass(rootclass);
                 }
                 else
                 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using ArcGIS.Core.Data;
 using ArcGIS.Core.Geometry;
 using ArcGIS.Desktop.Framework;
@@ -20,12 +21,12 @@ namespace GarviNo
         }
 
         /// <summary>
-        /// Queued after the window's geocoding of the origin, so "pointObject" is in rootclass
-        /// when the request is built.
+        /// Awaited after the window's geocoding of the origin, so "pointObject" is in rootclass
+        /// when the request is built; the window's catch sees a failed request.
         /// </summary>
-        public void GetFeatureClass(rootclass rootclass)
+        public Task GetFeatureClass(rootclass rootclass)
         {
-            QueuedTask.Run(() =>
+            return QueuedTask.Run(() =>
             {
                 FeatureLayer layer = FilterRequest(rootclass);
                 string reply = new QTParseRequest().ParseHttpPostRequest(QTFilterGlobals.Url, rootclass);

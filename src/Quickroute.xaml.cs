@@ -64,6 +64,8 @@ namespace GarviNo
                 // The time zone combo binds its ItemsSource to the DataContext, so setting the
                 // DataContext fills the list with every system zone.
                 DataContext = allTimeZones;
+                // The fallback selection stores its own zone, so the saved zone is kept first.
+                var savedZone = Globals.Route_depature_time_zone;
 
                 // This is the fallback selection. The loop below replaces it when the saved time
                 // zone's display name matches a system zone.
@@ -71,7 +73,7 @@ namespace GarviNo
 
                 foreach (ComboBoxItem item in type.Items)
                     {
-                    if (item.Content.ToString() == Globals.Route_depature_transportation_type)
+                    if (item.Content.ToString().Replace(' ', '_').ToLower() == Globals.Route_depature_transportation_type)
                         {
                         type.SelectedValue = item;
                         break;
@@ -89,7 +91,7 @@ namespace GarviNo
 
                 for (var i = 0; i < allTimeZones.Count; i++)
                     {
-                    if ((Globals.Route_depature_time_zone != null) && (allTimeZones[i].DisplayName == Globals.Route_depature_time_zone.DisplayName))
+                    if ((savedZone != null) && (allTimeZones[i].DisplayName == savedZone.DisplayName))
                         {
                         timeZoneCombo.SelectedIndex = i;
                         break;
@@ -191,7 +193,7 @@ namespace GarviNo
                 {
                     string exceptionCaption = "Search Error";
                     Trace.WriteLine($"{exceptionCaption}: {exc.ToString()}");
-                    DialogManager.ShowMessageBox(exceptionCaption, SearchText.Text, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    DialogManager.ShowMessageBox(exceptionCaption, exc.ToString(), MessageBoxButton.OK, MessageBoxImage.Warning);
                     // On any failure the caller receives null rather than a partial list.
                     return null;
                 }
@@ -209,8 +211,8 @@ namespace GarviNo
                 // returned by the geocoder.
                 SpatialReference sr = SpatialReferenceBuilder.CreateSpatialReference(4326);
 
-                // The address is appended directly to the end of the configured geocoding URL.
-                string geocoding = (Globals.GeocodingUrl) + (Location);
+                // The address is escaped and appended to the end of the configured geocoding URL.
+                string geocoding = (Globals.GeocodingUrl) + Uri.EscapeDataString(Location);
 
                 // Create a class instance
                 QTParseRequest t = new QTParseRequest();
@@ -280,7 +282,7 @@ namespace GarviNo
                     }
             }
 
-        private void LoadGeocodingResults(object sender, RoutedEventArgs e)
+        private async void LoadGeocodingResults(object sender, RoutedEventArgs e)
             {
             var location = SearchText.Text;
             var searches = Searches.Text;
@@ -290,12 +292,12 @@ namespace GarviNo
                 {
                     try
                     {
-                        // run on another thread.
-                        QueuedTask.Run(async () =>
+                        // run on another thread; awaited, so the catch below sees its errors.
+                        await QueuedTask.Run(async () =>
                         {
                             QuickRoute_Enable _quickRouteEnable = new QuickRoute_Enable();
                             List<MapPoint> points = await GetPointFromAddress(searches, location);
-                            _quickRouteEnable.LoadResults(points);
+                            await _quickRouteEnable.LoadResults(points);
                         });
                     
                
@@ -322,7 +324,7 @@ namespace GarviNo
 
                     // GetPointFromXYAsync returns null after reporting an error, and that null is
                     // passed straight on to LoadResults.
-                    _quickRouteEnable.LoadResults(await GetPointFromXYAsync());
+                    await _quickRouteEnable.LoadResults(await GetPointFromXYAsync());
                     }
                 catch (Exception exc)
                     {

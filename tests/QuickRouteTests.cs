@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
 using ArcGIS.Core.Geometry;
 using Xunit;
 
@@ -32,6 +34,18 @@ namespace GarviNo.Tests
             Assert.Equal("cycling", (string)search["transportation"]["type"]);
             Assert.Equal(new[] { "fenvivo", "distance", "route" }, search["properties"].Values<string>());
             Assert.Equal("2026-12-14T09:00:00Z", (string)search[timeKey]);
+        }
+
+        [Fact]
+        public async Task AFailedRouteRequestReachesTheWindow()
+        {
+            using var server = new Listener(500, "");
+            Globals.Route_Url = server.Url;
+            Globals.Route_searches_type = "Leaving";
+
+            await Assert.ThrowsAsync<HttpRequestException>(() => new QuickRoute_Enable().LoadResults(new List<MapPoint>
+                { MapPointBuilder.CreateMapPoint(0, 0, null), MapPointBuilder.CreateMapPoint(1, 1, null) }));
+            Assert.Equal("POST", server.Request.HttpMethod);
         }
 
         [Fact]

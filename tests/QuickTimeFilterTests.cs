@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
 using ArcGIS.Core.CIM;
 using ArcGIS.Core.Data;
 using ArcGIS.Core.Geometry;
@@ -47,6 +49,19 @@ namespace GarviNo.Tests
             Assert.Equal(1200, (int)search["fenvivo"]);
             Assert.Equal(new[] { "fenvivo" }, search["properties"].Values<string>());
             Assert.Equal("2026-12-14T09:00:00Z", (string)search[timeKey]);
+        }
+
+        [Fact]
+        public async Task AFailedFilterRequestReachesTheWindow()
+        {
+            using var server = new Listener(500, "");
+            QTFilterGlobals.Url = server.Url;
+            MapView.Active = new MapView(new Map());
+            MapView.Active.SelectLayers(new[] { new FeatureLayer("stations", esriGeometryType.esriGeometryPoint) });
+            var request = new rootclass { locations = new List<Locations>() };
+
+            await Assert.ThrowsAsync<HttpRequestException>(() => new QuickTimeFilter_enable().GetFeatureClass(request));
+            Assert.Equal("POST", server.Request.HttpMethod);
         }
     }
 }
