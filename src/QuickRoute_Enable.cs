@@ -19,7 +19,8 @@ namespace GarviNo
 
         /// <summary>
         /// points[0] is the start and points[1] the end, in WGS84. A null list, passed after its
-        /// error was reported, loads nothing. The window awaits it, so its catch sees a failed request.
+        /// error was reported, loads nothing. The window awaits it, so its catch sees a failed
+        /// request.
         /// </summary>
         public Task LoadResults(List<MapPoint> points)
         {

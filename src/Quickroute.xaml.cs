@@ -73,7 +73,7 @@ namespace GarviNo
 
                 foreach (ComboBoxItem item in type.Items)
                     {
-                    if (item.Content.ToString().Replace(' ', '_').ToLower() == Globals.Route_depature_transportation_type)
+                    if (QTJsonRequest.ApiWord(item.Content.ToString()) == Globals.Route_depature_transportation_type)
                         {
                         type.SelectedValue = item;
                         break;
