@@ -18,7 +18,6 @@ namespace GarviNo
     internal class QTLoadResult
     {private ProgressorSource ps = new ProgressorSource("Please Wait...", false);
         private FeatureObjectClass featureObjectClass;
-        private LayerFactory layerfactory;
         #region ---------- SHOW ISOCHRONE RESULT ON MAP ----------
         /// <summary>
         /// async void: the caller cannot await this method, and errors reach the user only through
@@ -32,7 +31,6 @@ namespace GarviNo
                 // Only the first result is read; its shapes array becomes one MultiPolygon, and an
                 // empty array ends the method with a message before any file or layer is made.
                 object geom = rObj.results[0].shapes;
-                dynamic FeatureClassObject = new ExpandoObject();
 
                 if (((JContainer)geom).Count == 0) {
                     MessageBox.Show("No result found", "no result", System.Windows.MessageBoxButton.OK,
@@ -40,7 +38,6 @@ namespace GarviNo
                     return;
                 }
 
-                var geomlatlng = new List<List<double[]>>();
                 var coords = new List<List<List<double[]>>>();
 
                 // Geoprocessing, symbol and layer calls must run on the QueuedTask thread; the
@@ -48,7 +45,7 @@ namespace GarviNo
                 await QueuedTask.Run(async () => {
                     // Iterate through all shapes
                     for (int i = 0; i < ((JContainer)geom).Count; i++) {
-                        geomlatlng = new List<List<double[]>>();
+                        var geomlatlng = new List<List<double[]>>();
                         var latlng = new List<double[]>();
                         var shell = rObj.results[0].shapes[i].shell;
 
@@ -63,13 +60,11 @@ namespace GarviNo
 
                         var holes = rObj.results[0].shapes[i].holes;
 
-                        var holesGeom = new List<double[]>();
-
                         if (((JContainer)holes).Count != 0) {
                             // Each ring of a shape's holes is added after that shape's shell.
                             for (int h = 0; h < ((JContainer)rObj.results[0].shapes[i].holes).Count; h++) {
                                 holes = rObj.results[0].shapes[i].holes[h];
-                                holesGeom = new List<double[]>();
+                                var holesGeom = new List<double[]>();
 
                                 for (int k = 0; k < ((JContainer)holes).Count; k++) {
                                     holesGeom.Add(new double[] { holes[k].lng, holes[k].lat });
@@ -88,7 +83,7 @@ namespace GarviNo
                     int timestamp = (int)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
                     string fileName = fname + "_" + timestamp.ToString();
 
-                    FeatureClassObject = @"{
+                    string geoJson = @"{
                                'type': 'FeatureCollection',
                                 'crs': {
 								  'type': 'EPSG',
@@ -118,7 +113,7 @@ namespace GarviNo
                     // feature class, and deletes it afterwards.
                     string jsonFilePath = Project.Current.HomeFolderPath + "\\" + fileName + ".json";
 
-                    File.WriteAllText(jsonFilePath, FeatureClassObject);
+                    File.WriteAllText(jsonFilePath, geoJson);
 
                     var fgdbPath = Project.Current.DefaultGeodatabasePath;
                     string out_features = fgdbPath + "\\" + fileName;
@@ -132,14 +127,14 @@ namespace GarviNo
                         .OfType<FeatureLayer>()
                         .FirstOrDefault(l => l.Name == fileName);
 
-                    var lineSymbol2 = SymbolFactory.Instance.ConstructStroke(
+                    var outline = SymbolFactory.Instance.ConstructStroke(
                         ColorFactory.Instance.CreateRGBColor(255, 0, 0, 100), 1,
                         SimpleLineStyle.Solid);
 
                     // The fill is red with alpha 15 under a red outline with alpha 100, so the
                     // area stays see-through over the map.
                     var polygonSymbol = SymbolFactory.Instance.ConstructPolygonSymbol(
-                        ColorFactory.Instance.CreateRGBColor(255, 0, 0, 15), SimpleFillStyle.Solid, lineSymbol2);
+                        ColorFactory.Instance.CreateRGBColor(255, 0, 0, 15), SimpleFillStyle.Solid, outline);
 
                     var polygonRenderer = newPolygonFLayer.GetRenderer() as CIMSimpleRenderer;
                     polygonRenderer.Symbol = polygonSymbol.MakeSymbolReference();
@@ -196,12 +191,11 @@ namespace GarviNo
 
 
                         // Longitude goes first and latitude second, the GeoJSON order.
-                        double[] coordinates = new double[] { location.coords.lng, 0 };
-                        coordinates[1] = location.coords.lat;
+                        double[] coordinates = new double[] { location.coords.lng, location.coords.lat };
 
-                        foreach (dLocation rl in responseLocation)
+                        foreach (dLocation reached in responseLocation)
                         {
-                            if (rl.id == location.id)
+                            if (reached.id == location.id)
                             {
                                 IDictionary<string, object> attribute1 = new ExpandoObject();
                                 attribute1.Add("FID", FID);
@@ -210,20 +204,17 @@ namespace GarviNo
                                 attribute1.Add("reachable", 1);
                                 // Only the first properties entry of a matched location gives the
                                 // fenvivo value.
-                                attribute1.Add("fenvivo", rl.properties[0].fenvivo);
+                                attribute1.Add("fenvivo", reached.properties[0].fenvivo);
 
                                 featureObjectClass.features.Add(new features
                                 {
                                     type = "Feature",
                                     id = location.id,
-                                    geometry = new List<geometry>
+                                    geometry = new geometry
                                     {
-                                        new geometry
-                                        {
-                                            type = "Point",
-                                            coordinates = coordinates
-                                        }
-                                    }.ToArray()[0],
+                                        type = "Point",
+                                        coordinates = coordinates
+                                    },
                                     properties = attribute1
                                 });
                             }
@@ -236,8 +227,7 @@ namespace GarviNo
                     // lists it as unreachable.
                     foreach (Locations location in locations)
                     {
-                        double[] coordinates = new double[] { location.coords.lng, 0 };
-                        coordinates[1] = location.coords.lat;
+                        double[] coordinates = new double[] { location.coords.lng, location.coords.lat };
 
                         foreach (string un in unreachable)
                         {
@@ -255,14 +245,11 @@ namespace GarviNo
                                 {
                                     type = "Feature",
                                     id = location.id,
-                                    geometry = new List<geometry>
+                                    geometry = new geometry
                                     {
-                                        new geometry
-                                        {
-                                            type = "Point",
-                                            coordinates = coordinates
-                                        }
-                                    }.ToArray()[0],
+                                        type = "Point",
+                                        coordinates = coordinates
+                                    },
                                     properties = attribute1
                                 });
                             }
@@ -315,14 +302,14 @@ namespace GarviNo
         #region ---------- SHOW ROUTE RESULT ON MAP ----------
         /// <summary>
         /// Draws each part of the first route of the first location as a line feature carrying its
-        /// direction, distance and time attributes.
+        /// direction, distance and time attribute1.
         /// </summary>
         public async void LoadRouteResult(string JsonResult, rootclass rootclass, string geometryType)
         {
             RootObjects responseObject = JsonConvert.DeserializeObject<RootObjects>(JsonResult);
             // Reads results[0].locations[0].properties[0]; a response missing any of these throws
             // before the try block.
-            var responseLocation = responseObject.results[0].locations[0].properties[0].route.parts;
+            var parts = responseObject.results[0].locations[0].properties[0].route.parts;
 
             try
             {
@@ -339,30 +326,27 @@ namespace GarviNo
                         // The "source" location is not given lines of its own.
                         if (location.id == "source") continue;
 
-                        double[] coordinates = new double[] { location.coords.lng, 0 };
-                        coordinates[1] = location.coords.lat;
-
                         // The reply's one route is drawn once, with the id of the first location
                         // that is not "source".
-                        foreach (Part r1 in responseLocation)
+                        foreach (Part part in parts)
                         {
                             IDictionary<string, object> attribute1 = new ExpandoObject();
                             // FID and id both come from the part's own id, not from a running
                             // count.
-                            attribute1.Add("FID", r1.id);
-                            attribute1.Add("id", r1.id);
-                            attribute1.Add("type", r1.type);
-                            attribute1.Add("mode", r1.mode);
-                            attribute1.Add("directions", r1.directions);
-                            attribute1.Add("direction", r1.direction);
-                            attribute1.Add("road", r1.road);
-                            attribute1.Add("fenvivo", r1.fenvivo);
-                            attribute1.Add("turn", r1.turn);
-                            attribute1.Add("distance", r1.distance);
+                            attribute1.Add("FID", part.id);
+                            attribute1.Add("id", part.id);
+                            attribute1.Add("type", part.type);
+                            attribute1.Add("mode", part.mode);
+                            attribute1.Add("directions", part.directions);
+                            attribute1.Add("direction", part.direction);
+                            attribute1.Add("road", part.road);
+                            attribute1.Add("fenvivo", part.fenvivo);
+                            attribute1.Add("turn", part.turn);
+                            attribute1.Add("distance", part.distance);
 
                             var latlng = new List<double[]>();
 
-                            foreach (Coord c in r1.coords)
+                            foreach (Coord c in part.coords)
                             {
                                 // Each part's coords become a LineString in longitude, latitude
                                 // order.
@@ -373,14 +357,11 @@ namespace GarviNo
                             {
                                 type = "Feature",
                                 id = location.id,
-                                geometry = new List<QRgeometry>
+                                geometry = new QRgeometry
                                 {
-                                    new QRgeometry
-                                    {
-                                        type = "LineString",
-                                        coordinates = latlng
-                                    }
-                                }.ToArray()[0],
+                                    type = "LineString",
+                                    coordinates = latlng
+                                },
                                 properties = attribute1
                             });
                         }
@@ -414,9 +395,6 @@ namespace GarviNo
                     if (File.Exists(jsonFilePath))
                     {
                         File.Delete(jsonFilePath);
-                        // This only reassigns the local parameter; the caller's object is not
-                        // changed.
-                        rootclass = new rootclass();
                     }
                 }, ps.Progressor);
 

@@ -155,8 +155,6 @@ namespace ArcGIS.Desktop.Mapping
         public bool ZoomTo(ArcGIS.Core.Geometry.Geometry geometry) => true;
     }
 
-    public class LayerFactory { }
-
     public enum SimpleLineStyle { Solid }
 
     public enum SimpleFillStyle { Solid }
