@@ -45,8 +45,8 @@ namespace GarviNo
 
             datetimepicker.Value = Convert.ToDateTime(Globals.depature_departure_time);
             rootclass = new rootclass();
-            ReadOnlyCollection<TimeZoneInfo> new_Values = TimeZoneInfo.GetSystemTimeZones();
-            DataContext = new_Values;
+            ReadOnlyCollection<TimeZoneInfo> timeZones = TimeZoneInfo.GetSystemTimeZones();
+            DataContext = timeZones;
             // The fallback selection below stores its own zone, so the saved zone is kept first.
             TimeZoneInfo savedZone = Globals.depature_time_zone;
             // This is a fallback selection only. The loop below replaces it when the saved time
@@ -75,11 +75,9 @@ namespace GarviNo
                     break;
                 }
 
-            int number;
-            number = new_Values.Count;
-            for (int i = 0; i < number; i++)
+            for (int i = 0; i < timeZones.Count; i++)
                 if (savedZone != null &&
-                    new_Values[i].DisplayName == savedZone.DisplayName)
+                    timeZones[i].DisplayName == savedZone.DisplayName)
                 {
                     timeZoneCombo.SelectedIndex = i;
                     break;
@@ -196,7 +194,7 @@ namespace GarviNo
                 {
                     // WKID 4326 is WGS84, so the text boxes are read as plain degrees.
                     SpatialReference sr =
-                        SpatialReferenceBuilder.CreateSpatialReference(Convert.ToInt32(4326)); 
+                        SpatialReferenceBuilder.CreateSpatialReference(4326);
                     // MapPointBuilder takes x before y, so longitude comes first here. For
                     // example, lat 51.5 and lng -0.12 give the point (-0.12, 51.5).
                     point = MapPointBuilder.CreateMapPoint(longitude, latitude, sr);
@@ -287,16 +285,14 @@ namespace GarviNo
                     MapPoint mp = null;
                     await QueuedTask.Run(() =>
                         {
-                            SpatialReference sr = SpatialReferenceBuilder.CreateSpatialReference(
-                                Convert.ToInt32(
-                                    4326));
+                            SpatialReference sr = SpatialReferenceBuilder.CreateSpatialReference(4326);
                             // The address text is escaped and appended to the URL.
                             string parserform = Globals.GeocodingUrl + Uri.EscapeDataString(Location);
 
-                            QTParseRequest gs_test3 = new QTParseRequest();
+                            QTParseRequest parseRequest = new QTParseRequest();
 
                             // json in a string.
-                            string exactJson = gs_test3.ParseHttpGetRequest(parserform);
+                            string exactJson = parseRequest.ParseHttpGetRequest(parserform);
 
                             // json deserialized in a class
                             GGeocodingFeatureClass JsonDeserialized =
@@ -305,13 +301,13 @@ namespace GarviNo
                             // GeoJSON orders coordinates as [longitude, latitude], so index 1
                             // holds the latitude. An empty features list throws here, and the
                             // catch block reports it.
-                            double latitude = (double)JsonDeserialized.features[0].geometry.coordinates[1];
-                            double longitude = (double)JsonDeserialized.features[0].geometry.coordinates[0];
+                            double latitude = JsonDeserialized.features[0].geometry.coordinates[1];
+                            double longitude = JsonDeserialized.features[0].geometry.coordinates[0];
                             mp = MapPointBuilder.CreateMapPoint(longitude, latitude, sr);
-                            QTJsonRequest gs_test4 = new QTJsonRequest();
+                            QTJsonRequest jsonRequest = new QTJsonRequest();
                             // The results request is built from the geocoded point, not the point
                             // field, so this path leaves the map extent unchanged.
-                            gs_test4.CreateJsonRequest(mp);
+                            jsonRequest.CreateJsonRequest(mp);
                         }
                     );
                 }
@@ -348,19 +344,17 @@ namespace GarviNo
                 await QueuedTask.Run(() =>
                 {
                     SpatialReference sr =
-                        SpatialReferenceBuilder.CreateSpatialReference(
-                            Convert.ToInt32(
-                                4326));
+                        SpatialReferenceBuilder.CreateSpatialReference(4326);
                     point = MapPointBuilder.CreateMapPoint(longitude, latitude,
                         sr); //Creates a Map point datatype.
 
                     Envelope pointExtent = point.Extent;
                     mapView.ZoomTo(pointExtent);
 
-                    QTJsonRequest gs_test4 = new QTJsonRequest();
+                    QTJsonRequest jsonRequest = new QTJsonRequest();
                     // The zoom and the request use the same WGS84 point, so the map shows the
                     // point that was sent.
-                    gs_test4.CreateJsonRequest(point);
+                    jsonRequest.CreateJsonRequest(point);
                     return true;
                 });
             }

@@ -180,7 +180,7 @@ namespace GarviNo
                         }
                         else
                         {
-                            QTFilterGlobals.Fenvivo = Convert.ToInt32(query[0].ToString()) * 60;
+                            QTFilterGlobals.Fenvivo = Convert.ToInt32(query[0]) * 60;
                             QTFilterGlobals.journeyTime = valueText.Text;
                         }
                     }
@@ -321,22 +321,14 @@ namespace GarviNo
 
                             // GeoJSON positions are ordered [longitude, latitude]. Only the first
                             // returned feature is used.
-                            double Longitude = (double)responseobj.features[0].geometry.coordinates[0];
-                            double Latitude = (double)responseobj.features[0].geometry.coordinates[1];
+                            double Longitude = responseobj.features[0].geometry.coordinates[0];
+                            double Latitude = responseobj.features[0].geometry.coordinates[1];
 
-                            // One location with the id "pointObject" is built. The one-item list
-                            // yields its single latLong.
+                            // One location with the id "pointObject" is built.
                             rootclass.locations.Add(new Locations()
                             {
                                 id = "pointObject",
-                                coords = new List<latLong>
-                                    {
-                                        new latLong()
-                                        {
-                                         lat = Latitude,
-                                         lng = Longitude
-                                        }
-                                    }.ToArray()[0]
+                                coords = new latLong { lat = Latitude, lng = Longitude }
                             });
                         });
                         await enable.GetFeatureClass(rootclass);
@@ -376,14 +368,7 @@ namespace GarviNo
                     rootclass.locations.Add(new Locations()
                     {
                         id = "pointObject",
-                        coords = new List<latLong>
-                                    {
-                                        new latLong()
-                                        {
-                                         lat = latitude,
-                                         lng = longitude
-                                        }
-                                    }.ToArray()[0]
+                        coords = new latLong { lat = latitude, lng = longitude }
                     });
                     await enable.GetFeatureClass(rootclass);
                 }

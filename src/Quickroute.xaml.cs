@@ -212,18 +212,17 @@ namespace GarviNo
                 SpatialReference sr = SpatialReferenceBuilder.CreateSpatialReference(4326);
 
                 // The address is escaped and appended to the end of the configured geocoding URL.
-                string geocoding = (Globals.GeocodingUrl) + Uri.EscapeDataString(Location);
+                string geocoding = Globals.GeocodingUrl + Uri.EscapeDataString(Location);
 
                 // Create a class instance
-                QTParseRequest t = new QTParseRequest();
+                QTParseRequest request = new QTParseRequest();
 
                 // Deserialize Json string into a class instance
-                var asString = (t.ParseHttpGetRequest(geocoding));
+                var asString = request.ParseHttpGetRequest(geocoding);
                 var GISreport = JsonConvert.DeserializeObject<GGeocodingFeatureClass>(asString);
-                // Convert the String into a double
 
-                double x = (double)GISreport.features[0].geometry.coordinates[0];
-                double y = (double)GISreport.features[0].geometry.coordinates[1];
+                double x = GISreport.features[0].geometry.coordinates[0];
+                double y = GISreport.features[0].geometry.coordinates[1];
                 mp = MapPointBuilder.CreateMapPoint(x, y, sr);
 
             });
@@ -254,7 +253,6 @@ namespace GarviNo
                 // happens on the UI thread first.
                 return await QueuedTask.Run(() =>
                 {
-                    // TaskLogic
                     var sr = SpatialReferenceBuilder.CreateSpatialReference(4326);
                     // MapPointBuilder takes x before y, so longitude comes first even though the
                     // text boxes list latitude first.
