@@ -62,12 +62,12 @@ namespace GarviNo
 
                         if (((JContainer)holes).Count != 0) {
                             // Each ring of a shape's holes is added after that shape's shell.
-                            for (int h = 0; h < ((JContainer)rObj.results[0].shapes[i].holes).Count; h++) {
-                                holes = rObj.results[0].shapes[i].holes[h];
+                            for (int h = 0; h < ((JContainer)holes).Count; h++) {
+                                var ring = holes[h];
                                 var holesGeom = new List<double[]>();
 
-                                for (int k = 0; k < ((JContainer)holes).Count; k++) {
-                                    holesGeom.Add(new double[] { holes[k].lng, holes[k].lat });
+                                for (int k = 0; k < ((JContainer)ring).Count; k++) {
+                                    holesGeom.Add(new double[] { ring[k].lng, ring[k].lat });
                                 }
 
                                 geomlatlng.Add(holesGeom);
@@ -302,7 +302,7 @@ namespace GarviNo
         #region ---------- SHOW ROUTE RESULT ON MAP ----------
         /// <summary>
         /// Draws each part of the first route of the first location as a line feature carrying its
-        /// direction, distance and time attribute1.
+        /// direction, distance and time attributes.
         /// </summary>
         public async void LoadRouteResult(string JsonResult, rootclass rootclass, string geometryType)
         {
